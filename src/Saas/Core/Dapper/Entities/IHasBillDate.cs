@@ -1,0 +1,9 @@
+using System;
+
+namespace Saas.Dapper.Entities
+{
+    public interface IHasBillDate
+    {
+        DateTime BillDate { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Saas.Domain.Entities.Auditing
+{
+    public interface IHasDeleterUserName
+    {
+        string DeleterUserName { get; set; }
+    }
+}

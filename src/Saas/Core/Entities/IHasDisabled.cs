@@ -1,0 +1,7 @@
+namespace Saas.Entities
+{
+    public interface IHasDisabled
+    {
+        bool IsDisabled { get; set; }
+    }
+}

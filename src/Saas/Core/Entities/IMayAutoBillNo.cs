@@ -1,0 +1,7 @@
+namespace Saas.Entities
+{
+    public interface IMayAutoBillNo
+    {
+        string BillNo { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Saas.Runtime.Session
+{
+    public interface IMgSaasSession
+    {
+        string UserName { get; }
+    }
+}

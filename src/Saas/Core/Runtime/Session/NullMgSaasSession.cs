@@ -1,0 +1,9 @@
+namespace Saas.Runtime.Session
+{
+    public class NullMgSaasSession : IMgSaasSession
+    {
+        public static NullMgSaasSession Instance { get; } = new NullMgSaasSession();
+
+        public string UserName => null;
+    }
+}

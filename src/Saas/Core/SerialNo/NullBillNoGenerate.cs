@@ -1,0 +1,13 @@
+using Saas.Entities;
+
+namespace Saas.SerialNo
+{
+    public class NullBillNoGenerate : IBillNoGenerate
+    {
+        public static NullBillNoGenerate Instance { get; } = new NullBillNoGenerate();
+
+        public void SetSerialNo(IMayAutoBillNo entity)
+        {
+        }
+    }
+}
