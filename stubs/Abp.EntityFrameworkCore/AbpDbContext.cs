@@ -28,7 +28,7 @@ namespace Abp.EntityFrameworkCore
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             base.OnModelCreating(modelBuilder);
-            foreach (var entityType in modelBuilder.Model.GetEntityTypes().Where(e => e.BaseType == null).ToList())
+            foreach (var entityType in modelBuilder.Model.GetEntityTypes().Where(e => e.BaseType == null))
             {
                 if ((bool)Generic(nameof(ShouldFilterEntity), entityType.ClrType).Invoke(this, new object[] { entityType }))
                     modelBuilder.Entity(entityType.ClrType).HasQueryFilter((LambdaExpression)Generic(nameof(CreateFilterExpression), entityType.ClrType).Invoke(this, null));

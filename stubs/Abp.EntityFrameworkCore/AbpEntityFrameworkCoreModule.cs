@@ -48,11 +48,6 @@ namespace Abp.EntityFrameworkCore.Repositories
 
         public override void Delete(TEntity entity) => Table.Remove(entity);
 
-        public override void Delete(TPrimaryKey id)
-        {
-            var entity = FirstOrDefault(id);
-            if (entity != null)
-                Delete(entity);
-        }
+        public override void Delete(TPrimaryKey id) => Table.RemoveRange(GetAll().Where(CreateEqualityExpressionForId(id)));
     }
 }

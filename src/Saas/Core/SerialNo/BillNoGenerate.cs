@@ -5,10 +5,9 @@ using System;
 
 namespace Saas.SerialNo
 {
-    // yyyyMMdd plus a four-digit serial that starts again each day.
     public class BillNoGenerate : IBillNoGenerate, ISingletonDependency
     {
-        private readonly object _lock = new object();
+        private readonly object _lock = new();
         private DateTime _day;
         private int _serial;
 

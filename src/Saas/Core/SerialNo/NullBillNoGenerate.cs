@@ -4,7 +4,7 @@ namespace Saas.SerialNo
 {
     public class NullBillNoGenerate : IBillNoGenerate
     {
-        public static NullBillNoGenerate Instance { get; } = new NullBillNoGenerate();
+        public static NullBillNoGenerate Instance { get; } = new();
 
         public void SetSerialNo(IMayAutoBillNo entity)
         {

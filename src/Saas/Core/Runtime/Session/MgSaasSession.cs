@@ -4,15 +4,8 @@ using System.Security.Claims;
 
 namespace Saas.Runtime.Session
 {
-    public class MgSaasSession : IMgSaasSession, ISingletonDependency
+    public class MgSaasSession(IPrincipalAccessor principalAccessor) : IMgSaasSession, ISingletonDependency
     {
-        private readonly IPrincipalAccessor _principalAccessor;
-
-        public MgSaasSession(IPrincipalAccessor principalAccessor)
-        {
-            _principalAccessor = principalAccessor;
-        }
-
-        public string UserName => _principalAccessor.Principal?.FindFirst(ClaimTypes.Name)?.Value;
+        public string UserName => principalAccessor.Principal?.FindFirst(ClaimTypes.Name)?.Value;
     }
 }

@@ -30,7 +30,6 @@ namespace Saas.Domain.Entities.Auditing
                 entity.DeleterUserName = userName;
         }
 
-        // Each approval field is stamped only while its unit-of-work filter is enabled.
         public static void SetFullApprovedProperties(IMultiTenancyConfig multiTenancyConfig, object entityAsObj, int? tenantId, long? userId, string userName, IReadOnlyList<DataFilterConfiguration> filters)
         {
             if (!(entityAsObj is IApproved entity))
